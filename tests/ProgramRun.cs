@@ -43,12 +43,16 @@ namespace SyvaRel.Tests
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\"");
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
             start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Folder, "config");
             start.EnvironmentVariables["HOME"] = Folder;
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             Program = Process.Start(start);
-            Program.OutputDataReceived += delegate (object sender, DataReceivedEventArgs e) { if (e.Data != null) Output.Add(e.Data); };
+            DataReceivedEventHandler keep = delegate (object sender, DataReceivedEventArgs e) { if (e.Data != null) Output.Add(e.Data); };
+            Program.OutputDataReceived += keep;
+            Program.ErrorDataReceived += keep;
             Program.BeginOutputReadLine();
+            Program.BeginErrorReadLine();
         }
 
         public TestPhone Connect(string version = "40")
@@ -65,7 +69,7 @@ namespace SyvaRel.Tests
                 catch (SocketException)
                 {
                     if (i == 100)
-                        throw;
+                        throw new Exception("The program did not listen; it printed: " + string.Join("\n", Output.ToArray()));
                     Thread.Sleep(200);
                 }
             }
