@@ -64,7 +64,11 @@ namespace SyvaRel
 
 				// FromHbitmap builds a managed Bitmap from the handle. m_HBitmap is static, so
 				// calls made at the same time share it.
-				return System.Drawing.Image.FromHbitmap (m_HBitmap);
+				System.Drawing.Bitmap desktop = System.Drawing.Image.FromHbitmap (m_HBitmap);
+
+				// The managed Bitmap holds its own copy, so the handle is freed.
+				PlatformInvokeGDI32.DeleteObject (m_HBitmap);
+				return desktop;
 			}
 
 			return null;

@@ -1,4 +1,5 @@
-using System.Diagnostics;
+using System;
+using System.Drawing;
 using System.IO;
 using Xunit;
 
@@ -146,11 +147,87 @@ namespace SyvaRel.Tests
 
                 phone = run.Connect();
                 // Closing the main frame says goodbye and ends the program.
-                Process search = Process.Start(new ProcessStartInfo("xdotool", "search --name \"" + Constants.PROGRAM_NAME + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-                X11.Close(ulong.Parse(search.StandardOutput.ReadLine()));
+                X11.Close((ulong)X11.Frame("WINDOW"));
                 Assert.Equal("DISCONNECT", phone.Next());
                 phone.Expect("closed");
                 Assert.True(run.Program.WaitForExit(10000));
+            }
+        }
+    
+        [Fact]
+        public void APhoneThatStopsAnsweringIsOutOfRangeAndANewOneIsServed()
+        {
+            using (ProgramRun run = new ProgramRun())
+            {
+                run.Profile("watch.js", "function Event(type, key, intValue, text) { if (type == 12) RemoteController.Debug('etOutOfRange reached the script'); }");
+                run.Start();
+                TestPhone phone = run.Connect();
+                phone.Say("apps");
+                phone.Expect("MENU");
+                phone.Say("pick watch");
+                phone.Expect("ALIVE", 15);
+                phone.Say("silent");
+                // The next alive request goes unanswered; the one after it finds the phone gone.
+                run.Printed("etOutOfRange reached the script", 25);
+                phone.Expect("closed");
+                phone = run.Connect();
+                phone.Say("apps");
+                Assert.StartsWith("MENU \"Remote Controller\" \"1\" \"watch\"", phone.Next());
+            }
+        }
+
+        [Fact]
+        public void MouseControllerMovesThePointerAndSendsTheDesktopAroundIt()
+        {
+            using (ProgramRun run = new ProgramRun())
+            {
+                run.Start();
+                TestPhone phone = run.Connect();
+                X11.Xdotool("mousemove 500 400");
+                phone.Say("apps");
+                phone.Expect("MENU");
+                phone.Say("pick Mouse Controller");
+                Assert.EndsWith("picture1.jpg 176x208", phone.Expect("MOUSE_PICTURE"));
+                // The first presses move 3 pixels each.
+                phone.Say("mouse key 11", "mouse key 13", "mouse release");
+                for (int i = 0; i < 50 && !X11.Xdotool("getmouselocation").StartsWith("x:503 y:403 "); i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.StartsWith("x:503 y:403 ", X11.Xdotool("getmouselocation"));
+                phone.Say("mouse unload");
+                phone.Expect("MENU \"Remote Controller\"");
+            }
+        }
+
+        [Fact]
+        public void ZoomInSendsHalfTheRegionAroundThePointer()
+        {
+            using (ProgramRun run = new ProgramRun())
+            {
+                run.Start();
+                TestPhone phone = run.Connect();
+                // 40 pixels right of and below the main frame's corner: the frame fills the top
+                // left of the picture, 48 pixels of its 176 wide at first, 8 once zoomed in.
+                X11.Xdotool("mousemove " + (X11.Frame("X") + X11.Frame("WIDTH") + 40) + " " + (X11.Frame("Y") + X11.Frame("HEIGHT") + 40));
+                phone.Say("apps");
+                phone.Expect("MENU");
+                phone.Say("pick Mouse Controller");
+                string normal = phone.Expect("MOUSE_PICTURE").Split(' ')[1];
+                phone.Expect("MOUSE_PICTURE");
+                phone.Say("mouse key 7", "mouse shown");
+                string zoomed = phone.Expect("MOUSE_PICTURE").Split(' ')[1];
+                Assert.InRange(frameWidth(normal), 44, 52);
+                Assert.InRange(frameWidth(zoomed), 6, 12);
+            }
+        }
+
+        private static int frameWidth(string picture)
+        {
+            using (Bitmap bitmap = new Bitmap(picture))
+            {
+                int x = 0;
+                while (x < bitmap.Width && bitmap.GetPixel(x, 4).GetBrightness() > 0.5)
+                    x++;
+                return x;
             }
         }
     }

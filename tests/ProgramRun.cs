@@ -19,6 +19,7 @@ namespace SyvaRel.Tests
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "syvarel-" + Guid.NewGuid().ToString("N"));
         public readonly BlockingCollection<string> Output = new BlockingCollection<string>();
         public Process Program;
+        private bool restarted = false;
 
         public string Profiles
         {
@@ -68,6 +69,13 @@ namespace SyvaRel.Tests
                 }
                 catch (SocketException)
                 {
+                    // Now and then Mono's Windows Forms cannot open the X display at start (seen
+                    // under Xvfb, about one run in ten): the program is started once more.
+                    if (Program.HasExited && !restarted)
+                    {
+                        restarted = true;
+                        Start();
+                    }
                     if (i == 100)
                         throw new Exception("The program did not listen; it printed: " + string.Join("\n", Output.ToArray()));
                     Thread.Sleep(200);

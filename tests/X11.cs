@@ -1,13 +1,34 @@
 using System;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 
 namespace SyvaRel.Tests
 {
     /// <summary>
-    /// Asks an X window to close, as a window manager's close button does (WM_DELETE_WINDOW).
+    /// The X display the program runs on: xdotool, and a window asked to close as a window
+    /// manager's close button does (WM_DELETE_WINDOW).
     /// </summary>
     public static class X11
     {
+        public static string Xdotool(string arguments)
+        {
+            Process xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = xdotool.StandardOutput.ReadToEnd();
+            xdotool.WaitForExit();
+            return output;
+        }
+
+        /// <summary>
+        /// A value of the main frame's geometry: X, Y, WIDTH or HEIGHT.
+        /// </summary>
+        public static int Frame(string name)
+        {
+            foreach (string line in Xdotool("search --name \"" + Constants.PROGRAM_NAME + "\" getwindowgeometry --shell").Split('\n'))
+                if (line.StartsWith(name + "="))
+                    return int.Parse(line.Substring(name.Length + 1));
+            throw new InvalidOperationException("no main frame");
+        }
+
         [StructLayout(LayoutKind.Sequential, Size = 192)]
         private struct XClientMessageEvent
         {
