@@ -150,13 +150,22 @@ namespace SyvaRel
         }
 
         /// <summary>
-        /// Closes the link to the phone; the reader thread then reports it gone.
+        /// Closes the link to the phone; the reader thread, woken by the shutdown, then reports it
+        /// gone.
         /// </summary>
         public void dropPhone()
         {
             TcpClient client = phone;
-            if (client != null)
-                client.Close();
+            if (client == null)
+                return;
+            try
+            {
+                client.Client.Shutdown(SocketShutdown.Both);
+            }
+            catch (Exception)
+            {
+            }
+            client.Close();
         }
 
         /// <summary>

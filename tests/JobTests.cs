@@ -37,7 +37,7 @@ namespace SyvaRel.Tests
                 run.Profile("keys.txt", KEY_MAP);
                 run.Start();
                 TestPhone phone = run.Connect();
-                phone.Say("apps", "pick keys");
+                phone.Pick("keys");
                 Assert.Equal("TEXT \"\" \"1 types a\" \"1\"", phone.Expect("TEXT"));
                 Assert.Equal("DIALOG \"Editor keys\r\nsecond line\" \"0\" \"0\" \"0\" \"0\" \"0\" \"0\"", phone.Next());
                 phone.Say("key 1", "release 1", "key >", "release >", "next", "key *");
@@ -66,9 +66,7 @@ namespace SyvaRel.Tests
                 run.Profile("touch.txt", "NAME=touch\r\nPATH=/usr/bin/touch\r\nPARAMETERS=" + touched + "\r\n");
                 run.Start();
                 TestPhone phone = run.Connect();
-                phone.Say("apps");
-                phone.Expect("MENU");
-                phone.Say("pick touch");
+                phone.Pick("touch");
                 Assert.StartsWith("MENU \"Remote Controller\"", phone.Next());
                 for (int i = 0; i < 50 && !File.Exists(touched); i++)
                     System.Threading.Thread.Sleep(100);
@@ -93,9 +91,7 @@ namespace SyvaRel.Tests
                 run.Profile("basic.vbs", "Sub Event(t, k, i, s)\r\nEnd Sub");
                 run.Start();
                 TestPhone phone = run.Connect();
-                phone.Say("apps");
-                phone.Expect("MENU");
-                phone.Say("pick demo");
+                phone.Pick("demo");
                 Assert.Equal("DIALOG \"Hello\" \"0\" \"0\" \"0\" \"0\" \"0\" \"0\"", phone.Next());
                 Assert.Equal("MENU \"Pick\" \"0\" \"one\" \"two\"", phone.Next());
                 Assert.Equal("TEXT_INPUT \"Name?\" \"bob\"", phone.Next());
@@ -139,9 +135,7 @@ namespace SyvaRel.Tests
                 phone.Phone.Close();
 
                 phone = run.Connect();
-                phone.Say("apps");
-                phone.Expect("MENU");
-                phone.Say("pick Disconnect");
+                phone.Pick("Disconnect");
                 Assert.Equal("DISCONNECT", phone.Next());
                 phone.Expect("closed");
 
@@ -162,9 +156,7 @@ namespace SyvaRel.Tests
                 run.Profile("watch.js", "function Event(type, key, intValue, text) { if (type == 12) RemoteController.Debug('etOutOfRange reached the script'); }");
                 run.Start();
                 TestPhone phone = run.Connect();
-                phone.Say("apps");
-                phone.Expect("MENU");
-                phone.Say("pick watch");
+                phone.Pick("watch");
                 phone.Expect("ALIVE", 15);
                 phone.Say("silent");
                 // The next alive request goes unanswered; the one after it finds the phone gone.
@@ -184,9 +176,7 @@ namespace SyvaRel.Tests
                 run.Start();
                 TestPhone phone = run.Connect();
                 X11.Xdotool("mousemove 500 400");
-                phone.Say("apps");
-                phone.Expect("MENU");
-                phone.Say("pick Mouse Controller");
+                phone.Pick("Mouse Controller");
                 Assert.EndsWith("picture1.jpg 176x208", phone.Expect("MOUSE_PICTURE"));
                 // The first presses move 3 pixels each.
                 phone.Say("mouse key 11", "mouse key 13", "mouse release");
@@ -208,9 +198,7 @@ namespace SyvaRel.Tests
                 // 40 pixels right of and below the main frame's corner: the frame fills the top
                 // left of the picture, 48 pixels of its 176 wide at first, 8 once zoomed in.
                 X11.Xdotool("mousemove " + (X11.Frame("X") + X11.Frame("WIDTH") + 40) + " " + (X11.Frame("Y") + X11.Frame("HEIGHT") + 40));
-                phone.Say("apps");
-                phone.Expect("MENU");
-                phone.Say("pick Mouse Controller");
+                phone.Pick("Mouse Controller");
                 string normal = phone.Expect("MOUSE_PICTURE").Split(' ')[1];
                 phone.Expect("MOUSE_PICTURE");
                 phone.Say("mouse key 7", "mouse shown");

@@ -123,6 +123,16 @@ namespace SyvaRel.Tests
         }
 
         /// <summary>
+        /// Chooses name from the main menu.
+        /// </summary>
+        public void Pick(string name)
+        {
+            Say("apps");
+            Expect("MENU");
+            Say("pick " + name);
+        }
+
+        /// <summary>
         /// The next packet the phone printed, leaving out alive requests.
         /// </summary>
         public string Next(int seconds = 10)

@@ -73,6 +73,13 @@ namespace SyvaRel.PhoneStandIn
 
         public void Close()
         {
+            try
+            {
+                client.Client.Shutdown(SocketShutdown.Both);
+            }
+            catch (Exception)
+            {
+            }
             client.Close();
         }
 
