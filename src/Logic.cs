@@ -56,8 +56,7 @@ namespace SyvaRel
         private int running = RUN_NONE;
         private bool aliveAnswered = true;
         // The main menu last sent: item names and their App type
-        private List<string> menuNames = new List<string>();
-        private List<int> menuTypes = new List<int>();
+        private List<KeyValuePair<string, int>> menu = new List<KeyValuePair<string, int>>();
         // Size of the desktop region sent to the mouse controller
         private int regionWidth = 0;
         private int regionHeight = 0;
@@ -119,7 +118,7 @@ namespace SyvaRel
                     break;
                 case Constants.PACK_MENUTEXTINPUT:
                     if (running == RUN_NONE)
-                        choose(menuNames.IndexOf(text));
+                        choose(menu.FindIndex(delegate (KeyValuePair<string, int> item) { return item.Key == text; }));
                     else
                         applicationEvent(packet, text);
                     break;
@@ -205,7 +204,7 @@ namespace SyvaRel
         public void showMain()
         {
             running = RUN_NONE;
-            List<KeyValuePair<string, int>> profiles = new List<KeyValuePair<string, int>>();
+            menu.Clear();
             foreach (string file in Directory.GetFiles(profilesPath()))
             {
                 string extension = Path.GetExtension(file).ToLower();
@@ -218,23 +217,14 @@ namespace SyvaRel
                     type = Constants.APP_VB_SCRIPT;
                 else
                     continue;
-                profiles.Add(new KeyValuePair<string, int>(Path.GetFileNameWithoutExtension(file), type));
+                menu.Add(new KeyValuePair<string, int>(Path.GetFileNameWithoutExtension(file), type));
             }
-            profiles.Sort(delegate (KeyValuePair<string, int> a, KeyValuePair<string, int> b) { return string.Compare(a.Key, b.Key); });
+            menu.Sort(delegate (KeyValuePair<string, int> a, KeyValuePair<string, int> b) { return string.Compare(a.Key, b.Key); });
+            menu.Add(new KeyValuePair<string, int>(Constants.STR_MOUSE_CONTROLLER, Constants.APP_INTERNAL_SCRIPT));
+            menu.Add(new KeyValuePair<string, int>(Constants.STR_DISCONNECT, Constants.APP_INTERNAL_SCRIPT));
 
-            menuNames.Clear();
-            menuTypes.Clear();
-            foreach (KeyValuePair<string, int> profile in profiles)
-            {
-                menuNames.Add(profile.Key);
-                menuTypes.Add(profile.Value);
-            }
-            menuNames.Add(Constants.STR_MOUSE_CONTROLLER);
-            menuTypes.Add(Constants.APP_INTERNAL_SCRIPT);
-            menuNames.Add(Constants.STR_DISCONNECT);
-            menuTypes.Add(Constants.APP_INTERNAL_SCRIPT);
-
-            ShowMenu(Constants.STR_SUPER_NODE_NAME, menuNames.ToArray(), menuNames.Count, true);
+            string[] names = menu.ConvertAll(delegate (KeyValuePair<string, int> item) { return item.Key; }).ToArray();
+            ShowMenu(Constants.STR_SUPER_NODE_NAME, names, names.Length, true);
         }
 
         private static string profilesPath()
@@ -254,10 +244,10 @@ namespace SyvaRel
 
         private void choose(int index)
         {
-            if (index < 0 || index >= menuNames.Count)
+            if (index < 0 || index >= menu.Count)
                 return;
-            string name = menuNames[index];
-            switch (menuTypes[index])
+            string name = menu[index].Key;
+            switch (menu[index].Value)
             {
                 case Constants.APP_KEY_MAP:
                     running = RUN_KEY_MAP;
@@ -444,15 +434,14 @@ namespace SyvaRel
 
         public void connected()
         {
-            // A release left over from the last phone must not stand for this phone's first ack.
-            Write.writeAck.Reset();
             state = Constants.STATE_CONNECTED;
             aliveAnswered = true;
             send(TYPE_COMMAND, CMD_VERSION, Constants.CURRENT_VERSION);
         }
 
         /// <summary>
-        /// The link is closed, whatever closed it: nothing waits for the phone any more.
+        /// The link is closed, whatever closed it (out of range too): nothing waits for the phone
+        /// any more.
         /// </summary>
         public void disconnected()
         {
@@ -479,7 +468,6 @@ namespace SyvaRel
             if (!aliveAnswered)
             {
                 debug("The phone is out of range");
-                myWrite.phoneOutOfRange();
                 scriptEvent(Constants.TYPE_etOutOfRange, "", 0, "");
                 myPresenter.dropPhone();
                 return;

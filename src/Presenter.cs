@@ -23,14 +23,12 @@ namespace SyvaRel
 
         public static string userDataPath;
 
-        private Settings mySettings;
         private Write myWrite;
         private Logic myLogic;
         private Form frame;
         private Label stateLabel;
         private TcpListener listener;
         private TcpClient phone = null;
-        private NetworkStream phoneStream = null;
         private System.Threading.Timer aliveTimer;
         // Frames written and acks received, shown by Logic.debug
         public int writeCount = 0;
@@ -41,9 +39,8 @@ namespace SyvaRel
             userDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Constants.PROGRAM_NAME);
             Directory.CreateDirectory(Path.Combine(userDataPath, "Profiles"));
 
-            mySettings = new Settings();
             myWrite = new Write(this);
-            myLogic = new Logic(this, mySettings, myWrite);
+            myLogic = new Logic(this, new Settings(), myWrite);
 
             frame = new Form();
             frame.Text = Constants.PROGRAM_NAME;
@@ -104,11 +101,9 @@ namespace SyvaRel
                     return;
                 }
                 phone = client;
-                phoneStream = client.GetStream();
                 post(Constants.MSG_UPDATE_PHONE, client.Client.RemoteEndPoint.ToString());
-                readFrames(phoneStream);
+                readFrames(client.GetStream());
                 phone = null;
-                phoneStream = null;
                 client.Close();
                 post(Constants.MSG_UPDATE_PHONE, null);
             }
@@ -173,12 +168,12 @@ namespace SyvaRel
         /// </summary>
         public void write(byte[] frame)
         {
-            NetworkStream stream = phoneStream;
+            TcpClient client = phone;
             try
             {
-                if (stream != null)
+                if (client != null)
                 {
-                    stream.Write(frame, 0, frame.Length);
+                    client.GetStream().Write(frame, 0, frame.Length);
                     return;
                 }
             }

@@ -58,9 +58,10 @@ namespace SyvaRel
         {
             lock (locker)
             {
-                // Cleared before sending so an earlier out-of-range report does not cancel this
-                // packet.
+                // Cleared before sending so an earlier out-of-range report, and the release it
+                // left, does not cancel this packet.
                 worker.OutOfRange = false;
+                writeAck.Reset();
                 // Payloads over 4090 bytes are split into chunks of at most 4090 payload bytes,
                 // each behind a 2-byte length header, so no frame exceeds 4092 bytes.
                 if (packet.Length > 4090)

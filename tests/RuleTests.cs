@@ -110,7 +110,7 @@ namespace SyvaRel.Tests
             TcpClient phone = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
             TcpClient pc = listener.AcceptTcpClient();
             Presenter presenter = (Presenter)FormatterServices.GetUninitializedObject(typeof(Presenter));
-            typeof(Presenter).GetField("phoneStream", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(presenter, pc.GetStream());
+            typeof(Presenter).GetField("phone", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(presenter, pc);
             Write write = new Write(presenter);
             byte[] packet = new byte[9000];
             new Random(1).NextBytes(packet);

@@ -26,8 +26,6 @@ namespace MSScriptControl
         public void AddObject(string name, object obj, bool addMembers)
         {
             objects[name] = obj;
-            if (engine != null)
-                engine.SetValue(name, obj);
         }
 
         public void AddCode(string code)
@@ -45,8 +43,6 @@ namespace MSScriptControl
 
         public object Run(string procedureName, params object[] parameters)
         {
-            if (engine == null)
-                throw new InvalidOperationException("No code has been added.");
             return engine.Invoke(procedureName, parameters).ToObject();
         }
 
