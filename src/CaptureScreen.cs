@@ -71,6 +71,9 @@ namespace SyvaRel
 				return desktop;
 			}
 
+			// The device contexts are freed on failure too.
+			PlatformInvokeGDI32.DeleteDC (hMemoryDC);
+			PlatformInvokeUSER32.ReleaseDC (hWnd, hSrceDC);
 			return null;
 		}
 	}//class CaptureScreen

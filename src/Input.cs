@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using SyvaRel;
 using System.Threading;
+using System.Text.RegularExpressions;
 
 namespace SyvaRel {
 	public class Input {
@@ -226,7 +227,9 @@ namespace SyvaRel {
 			}
 
 			String keyString = new String(key);
-			SendKeys.SendWait(keyString);
+			// Characters that SendKeys reads as keys or modifiers go in braces, so the text is
+			// typed as it is.
+			SendKeys.SendWait(Regex.Replace(keyString, "[+^%~(){}]", "{$0}"));
 
 			StartUpdateTimer();
 			DoLButtonClick();
@@ -511,14 +514,16 @@ namespace SyvaRel {
 		}
 
 		private void updateTimerCallback(Object state) {
-			if (updateTimerRunning == true) {
-				if (mySettings.ShowDesktop == SETTING_ON && repeatCount == 0) {
-					executePacket(updatePacket, 0);
+			lock (locker) {
+				if (updateTimerRunning == true) {
+					if (mySettings.ShowDesktop == SETTING_ON && repeatCount == 0) {
+						executePacket(updatePacket, 0);
+					}
+
+					StopUpdateTimer();
+					StartUpdateTimer();
 				}
 			}
-
-			StopUpdateTimer();
-			StartUpdateTimer();
 		}
 	}
 }

@@ -473,6 +473,7 @@ namespace SyvaRel
 
         public void kill()
         {
+            timeTimer.Dispose();
             worker.Dispose();
         }
 

@@ -164,15 +164,20 @@ namespace SyvaRel
                 OutOfRange = true;
                 Write.writeAck.Set();
                 // A null task makes Work leave its loop. Join then waits for that thread to finish
-                // before the wait handle is closed.
+                // before the wait handle is closed. Packets still queued wait for acks that a phone
+                // which no longer answers never sends, so the worker is released until it is done.
                 EnqueueTask(null);
-                worker.Join();
+                while (!worker.Join(100))
+                    Write.writeAck.Set();
                 wh.Close();
             }
             public void Disconnect()
             {
-                tasks.Clear();
-                disconnectDetected = false;
+                lock (locker)
+                {
+                    tasks.Clear();
+                    disconnectDetected = false;
+                }
             }
             void Work()
             {

@@ -121,20 +121,21 @@ namespace SyvaRel
             state = application.STATE_MAIN;
 
             
-            // The same KeyMapObj is reused and only the keys found in the file are overwritten, so
-            // keys missing from the new profile keep the values of the previously loaded one.
+            // The same KeyMapObj is reused, so it is cleared first: keys missing from the new
+            // profile keep nothing of the previously loaded one.
+            keyMapData.clearAll();
             keyMapToRAM(s, keyMapData, "", true);
 
 
             if (keyMapData.EXECUTABLE.Length > 0)
             {
-                // Only a path containing "%ProgramFolder%" gets a launch path. The text after the
-                // 15-character token is appended to Program Files, so "%ProgramFolder%\App\a.exe"
-                // becomes "C:\Program Files\App\a.exe" on a typical system.
+                // In a path containing "%ProgramFolder%", the text after the 15-character token is
+                // appended to Program Files, so "%ProgramFolder%\App\a.exe" becomes
+                // "C:\Program Files\App\a.exe" on a typical system.
                 slashPos = keyMapData.EXECUTABLE.IndexOf("%ProgramFolder%", 0, keyMapData.EXECUTABLE.Length);
-                string executePath = "";
 
-                // Without the token, executePath stays empty and executeExecutable receives "".
+                // Without the token, the path is started as written.
+                string executePath = keyMapData.EXECUTABLE;
                 if (slashPos != -1)
                 {
                     slashPos += 15;
@@ -196,6 +197,8 @@ namespace SyvaRel
                     // is unreachable from here.
                     if (executeData.Key == "*")
                     {
+                        // A held repeat key is released in help, where its release is not seen.
+                        myLogic.stopKeyRepeatTimer();
                         myRemoteController.DisplayText(keyMapName, keyMapData.HELP_TEXT);
                         state = application.STATE_HELP;
 
@@ -227,8 +230,8 @@ namespace SyvaRel
         private void executeHelp(byte[] data, ExecuteData executeData)
         {
 
-            // Unlike executeMain, this has no null check, so a repeat tick arriving while in help
-            // throws.
+            // Unlike executeMain, this has no null check: the key-repeat timer is stopped when help
+            // opens, so no repeat tick arrives here.
             switch (executeData.Action)
             {
                 case Presenter.ACTION_EXIT_KEYMAP:
@@ -545,9 +548,8 @@ namespace SyvaRel
                 }
 
 
-                // String.Trim returns a new string. The result is discarded here, so spaces around
-                // the key name stay and can stop keyToValidSendData from matching.
-                key.Trim();
+                // Spaces around the key name would stop keyToValidSendData from matching.
+                key = key.Trim();
 
 
                 key = keyToValidSendData(key);
@@ -586,8 +588,8 @@ namespace SyvaRel
 
         /// <summary>
         /// Converts a key name from the profile into SendKeys syntax. Names not listed pass through
-        /// in lower case, so "A" sends an unshifted "a", and characters that SendKeys treats as
-        /// special, other than "[", "]" and "+", are not escaped.
+        /// in lower case, so "A" sends an unshifted "a". Characters that SendKeys treats as special
+        /// are sent in braces.
         /// </summary>
         private string keyToValidSendData(string key)
         {
@@ -708,6 +710,16 @@ namespace SyvaRel
 
                 case "+":
                     returnString = "{+}";
+                    break;
+
+                case "^":
+                case "%":
+                case "~":
+                case "(":
+                case ")":
+                case "{":
+                case "}":
+                    returnString = "{" + key + "}";
                     break;
 
                 default:
@@ -1073,6 +1085,7 @@ namespace SyvaRel
             }
             catch (Exception e)
             {
+                if (myStream != null) myStream.Close();
                 MessageBox.Show("Could not save key map: " + e.ToString(), "PC Remote Control", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
@@ -1150,23 +1163,23 @@ namespace SyvaRel
                         if (pos != -1)
                         {
                             // The value is cut at the fixed key length rather than at pos, so this
-                            // is correct only when the key starts the line. Trim calls discard
-                            // their result, so surrounding spaces stay in the values.
+                            // is correct only when the key starts the line. Surrounding spaces are
+                            // trimmed from the values.
                             obj.EXECUTABLE = line.Substring(11, line.Length - 11);
-                            obj.EXECUTABLE.Trim();
+                            obj.EXECUTABLE = obj.EXECUTABLE.Trim();
                         }
                         pos = line.IndexOf("CLASSNAME=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.CLASSNAME = line.Substring(10, line.Length - 10);
-                            obj.CLASSNAME.Trim();
+                            obj.CLASSNAME = obj.CLASSNAME.Trim();
                         }
 
                         pos = line.IndexOf("TITLE=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.TITLE = line.Substring(6, line.Length - 6);
-                            obj.TITLE.Trim();
+                            obj.TITLE = obj.TITLE.Trim();
                         }
                         // The first text line is taken after "TEXT=", and following lines are
                         // joined with CRLF until a line holding "[End]". A missing "[End]" makes
@@ -1248,14 +1261,14 @@ namespace SyvaRel
                         if (pos != -1)
                         {
                             obj.NUM_RIGHT = line.Substring(6, line.Length - 6);
-                            obj.NUM_RIGHT.Trim();
+                            obj.NUM_RIGHT = obj.NUM_RIGHT.Trim();
                         }
 
                         pos = line.IndexOf("LEFT=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM_LEFT = line.Substring(5, line.Length - 5);
-                            obj.NUM_LEFT.Trim();
+                            obj.NUM_LEFT = obj.NUM_LEFT.Trim();
                         }
 
                         // "UP=" is a substring of no other key here, but a value containing "UP="
@@ -1264,19 +1277,19 @@ namespace SyvaRel
                         if (pos != -1)
                         {
                             obj.NUM_UP = line.Substring(3, line.Length - 3);
-                            obj.NUM_UP.Trim();
+                            obj.NUM_UP = obj.NUM_UP.Trim();
                         }
                         pos = line.IndexOf("DOWN=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM_DOWN = line.Substring(5, line.Length - 5);
-                            obj.NUM_DOWN.Trim();
+                            obj.NUM_DOWN = obj.NUM_DOWN.Trim();
                         }
                         pos = line.IndexOf("FIRE=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM_FIRE = line.Substring(5, line.Length - 5);
-                            obj.NUM_FIRE.Trim();
+                            obj.NUM_FIRE = obj.NUM_FIRE.Trim();
                         }
                         // The digit keys also match inside other lines, for example a value
                         // containing "2=". A line holding several keys has the later ones
@@ -1285,80 +1298,80 @@ namespace SyvaRel
                         if (pos != -1)
                         {
                             obj.NUM0 = line.Substring(2, line.Length - 2);
-                            obj.NUM0.Trim();
+                            obj.NUM0 = obj.NUM0.Trim();
                         }
                         pos = line.IndexOf("1=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM1 = line.Substring(2, line.Length - 2);
-                            obj.NUM1.Trim();
+                            obj.NUM1 = obj.NUM1.Trim();
                         }
                         pos = line.IndexOf("2=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM2 = line.Substring(2, line.Length - 2);
-                            obj.NUM2.Trim();
+                            obj.NUM2 = obj.NUM2.Trim();
                         }
                         pos = line.IndexOf("3=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM3 = line.Substring(2, line.Length - 2);
-                            obj.NUM3.Trim();
+                            obj.NUM3 = obj.NUM3.Trim();
                         }
                         pos = line.IndexOf("4=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM4 = line.Substring(2, line.Length - 2);
-                            obj.NUM4.Trim();
+                            obj.NUM4 = obj.NUM4.Trim();
                         }
                         pos = line.IndexOf("5=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM5 = line.Substring(2, line.Length - 2);
-                            obj.NUM5.Trim();
+                            obj.NUM5 = obj.NUM5.Trim();
                         }
                         pos = line.IndexOf("6=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM6 = line.Substring(2, line.Length - 2);
-                            obj.NUM6.Trim();
+                            obj.NUM6 = obj.NUM6.Trim();
                         }
                         pos = line.IndexOf("7=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM7 = line.Substring(2, line.Length - 2);
-                            obj.NUM7.Trim();
+                            obj.NUM7 = obj.NUM7.Trim();
                         }
                         pos = line.IndexOf("8=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM8 = line.Substring(2, line.Length - 2);
-                            obj.NUM8.Trim();
+                            obj.NUM8 = obj.NUM8.Trim();
                         }
                         pos = line.IndexOf("9=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.NUM9 = line.Substring(2, line.Length - 2);
-                            obj.NUM9.Trim();
+                            obj.NUM9 = obj.NUM9.Trim();
                         }
 
                         pos = line.IndexOf("STAR=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.KEY_STAR = line.Substring(5, line.Length - 5);
-                            obj.KEY_STAR.Trim();
+                            obj.KEY_STAR = obj.KEY_STAR.Trim();
                         }
                         pos = line.IndexOf("HASH=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.KEY_POUND = line.Substring(5, line.Length - 5);
-                            obj.KEY_POUND.Trim();
+                            obj.KEY_POUND = obj.KEY_POUND.Trim();
                         }
                         pos = line.IndexOf("CLEAR=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.KEY_CLEAR = line.Substring(6, line.Length - 6);
-                            obj.KEY_CLEAR.Trim();
+                            obj.KEY_CLEAR = obj.KEY_CLEAR.Trim();
                         }
 
                     }
@@ -1377,8 +1390,6 @@ namespace SyvaRel
 
                 #endregion Read settings
 
-                // The reader is closed only on success. After an exception the file handle stays
-                // open until the stream is finalized.
                 if (isInFile)
                 {
                     myReader.Close();
@@ -1388,6 +1399,8 @@ namespace SyvaRel
             }
             catch (Exception e)
             {
+                // After an exception the file is closed here.
+                if (inFile != null) inFile.Close();
                 MessageBox.Show("Error reading " + path + ": " + e.ToString(), "PC Remote Control", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 System.Console.WriteLine(e.Message.ToString());
             }
@@ -1593,22 +1606,22 @@ namespace SyvaRel
                         if (pos != -1)
                         {
                             // Values are cut at the fixed key length, which is correct only when
-                            // the key starts the line. Trim results are discarded.
+                            // the key starts the line. Surrounding spaces are trimmed.
                             obj.NAME = line.Substring(5, line.Length - 5);
-                            obj.NAME.Trim();
+                            obj.NAME = obj.NAME.Trim();
                         }
                         pos = line.IndexOf("PATH=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.PATH = line.Substring(5, line.Length - 5);
-                            obj.PATH.Trim();
+                            obj.PATH = obj.PATH.Trim();
                         }
 
                         pos = line.IndexOf("PARAMETERS=", 0, line.Length);
                         if (pos != -1)
                         {
                             obj.PARAMETERS = line.Substring(11, line.Length - 11);
-                            obj.PARAMETERS.Trim();
+                            obj.PARAMETERS = obj.PARAMETERS.Trim();
                         }                       
 
                     }
@@ -1636,8 +1649,9 @@ namespace SyvaRel
         
         /// <summary>
         /// Takes the text before the first CRLF into nextLine and removes it, plus the CRLF, from
-        /// containt. A last line without a trailing CRLF is never returned, and nextLine becomes
-        /// null, which ends the callers' loops. A null containt also yields null through the catch.
+        /// containt. A last line without a trailing CRLF is returned whole. Once containt is empty,
+        /// nextLine becomes null, which ends the callers' loops. A null containt also yields null
+        /// through the catch.
         /// </summary>
         public static void readNextLine(ref string nextLine, ref string containt)
         {
@@ -1657,6 +1671,12 @@ namespace SyvaRel
                     // leaving "b\r\n".
                     containt = containt.Substring((pos+2), (containt.Length) - (pos+2));
 
+                }
+                else if (containt.Length > 0)
+                {
+                    // The last line may have no CRLF.
+                    nextLine = containt;
+                    containt = "";
                 }
                 else
                 {

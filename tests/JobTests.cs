@@ -145,6 +145,15 @@ namespace SyvaRel.Tests
                 Assert.Equal("DISCONNECT", phone.Next());
                 phone.Expect("closed");
                 Assert.True(run.Program.WaitForExit(10000));
+
+                // It ends too when the phone no longer acks and packets wait behind the unacked one.
+                run.Start();
+                phone = run.Connect();
+                phone.Say("silent", "apps", "apps");
+                phone.Expect("MENU");
+                X11.Close((ulong)X11.Frame("WINDOW"));
+                phone.Expect("DISCONNECT");
+                Assert.True(run.Program.WaitForExit(10000));
             }
         }
     
