@@ -90,15 +90,15 @@ namespace SyvaRel
 		public const byte PACK_RSP_ACK = 16;
 
 		// Wireless Mouse Command
-		public const byte PACK_MOUSE_KEY_PRESS = (byte) 1;
-		public const byte PACK_MOUSE_PICTURE_DISPLAYED = (byte) 2;
-		public const byte PACK_MOUSE_UNLOAD = (byte) 3;
-		public const byte PACK_MOUSE_KEY_RELEASE = (byte) 4;
-		public const byte PACK_MOUSE_TEXT_INPUT = (byte) 5;
-		public const byte PACK_MOUSE_CLEAR_KEY = (byte) 6;
-		public const byte PACK_MOUSE_UPDATE = (byte) 11;
-		public const byte PACK_MOUSE_START = (byte) 12;
-		public const byte PACK_MOUSE_R = (byte) 13;
+		public const byte PACK_MOUSE_KEY_PRESS = 1;
+		public const byte PACK_MOUSE_PICTURE_DISPLAYED = 2;
+		public const byte PACK_MOUSE_UNLOAD = 3;
+		public const byte PACK_MOUSE_KEY_RELEASE = 4;
+		public const byte PACK_MOUSE_TEXT_INPUT = 5;
+		public const byte PACK_MOUSE_CLEAR_KEY = 6;
+		public const byte PACK_MOUSE_UPDATE = 11;
+		public const byte PACK_MOUSE_START = 12;
+		public const byte PACK_MOUSE_R = 13;
 
 		// For image zooming
 		public const int PIC_ZOOM_NORMAL = 0;

@@ -9,7 +9,7 @@ namespace SyvaRel {
         [ComVisible(true)]
         [STAThread]
         public static void Main(string[] args) { 
-            Presenter po = new Presenter (args);
+            new Presenter (args);
         }
     }
 }
