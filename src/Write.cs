@@ -64,28 +64,28 @@ namespace SyvaRel
                 writeAck.Reset();
                 // Payloads over 4090 bytes are split into chunks of at most 4090 payload bytes,
                 // each behind a 2-byte length header, so no frame exceeds 4092 bytes.
-                if (packet.Length > 4090)
+                if (packet.Length > Constants.MAX_SEND_PACKET_SIZE)
                 {
                     int count = packet.Length;
                     int iterations = 1;
                     // Counts chunks as ceil(length / 4090). A 9000-byte packet gives 3 chunks of
                     // 4090, 4090 and 820 bytes.
-                    while (count > 4090)
+                    while (count > Constants.MAX_SEND_PACKET_SIZE)
                     {
                         iterations++;
-                        count -= 4090;
+                        count -= Constants.MAX_SEND_PACKET_SIZE;
                     }
                     count = 0;
                     for (int i = 0; i < iterations; i++)
                     {
                         Byte[] nextPack;
                         int nextLength;
-                        if ((packet.Length - count) >= 4090)
+                        if ((packet.Length - count) >= Constants.MAX_SEND_PACKET_SIZE)
                         {
-                            nextPack = new byte[4092];
-                            nextLength = 4090;
-                            count += 4090;
-                            Common.setLengthAtPos(nextPack, 0, 4090);
+                            nextPack = new byte[Constants.MAX_SEND_PACKET_SIZE + 2];
+                            nextLength = Constants.MAX_SEND_PACKET_SIZE;
+                            count += Constants.MAX_SEND_PACKET_SIZE;
+                            Common.setLengthAtPos(nextPack, 0, Constants.MAX_SEND_PACKET_SIZE);
                         }
                         else
                         {
@@ -95,7 +95,7 @@ namespace SyvaRel
                             Common.setLengthAtPos(nextPack, 0, nextLength);
                         }
 
-                        Common.copyByteVector(ref nextPack, packet, nextLength, 2, i * 4090);
+                        Common.copyByteVector(ref nextPack, packet, nextLength, 2, i * Constants.MAX_SEND_PACKET_SIZE);
 
                         MyPre.incWrite();
                         MyPre.write(nextPack);
