@@ -124,7 +124,7 @@ namespace SyvaRel {
 								state = STATE_IDLE;
 								break;
 							case CMD_START:
-								startMouseControler();
+								startMouseController();
 								state = STATE_MOUSEMODE;
 								break;
 							default:
@@ -134,7 +134,7 @@ namespace SyvaRel {
 					case STATE_MOUSEMODE:
 						switch (data[1]) {
 							case CMD_START:
-								startMouseControler();
+								startMouseController();
 								break;
 
 							case CMD_KEY_PRESS:
@@ -186,7 +186,7 @@ namespace SyvaRel {
 		}
 
 		// start
-		void startMouseControler() {
+		void startMouseController() {
 			if (mySettings.ShowDesktop == SETTING_ON) {
 				Win32.POINTAPI pos = new Win32.POINTAPI();
 				pos.x = 0;
@@ -263,8 +263,8 @@ namespace SyvaRel {
 			repeatCount = 0;
 		}
 
-		void executeKeyPress(byte[] data, int obsoleta) {
-			sendMouseMove(data, obsoleta);
+		void executeKeyPress(byte[] data, int acc) {
+			sendMouseMove(data, acc);
 		}
 
 		void executeKeyRepeat() {
@@ -281,7 +281,7 @@ namespace SyvaRel {
 			updateTimerRunning = false;
 		}
 
-		private void sendMouseMove(byte[] data, int obsoleta) {
+		private void sendMouseMove(byte[] data, int acc) {
 			Win32.POINTAPI pos = new Win32.POINTAPI();
 
 			pos.x = 0;

@@ -430,8 +430,8 @@ namespace SyvaRel
         public Boolean IsProcessRunning(String name)
         {
             Boolean ret = false;
-            Process[] in_processByName = Process.GetProcessesByName(name);
-            if (in_processByName.Length > 0)
+            Process[] processes = Process.GetProcessesByName(name);
+            if (processes.Length > 0)
             {
                 ret = true;
             }

@@ -12,14 +12,14 @@ namespace SyvaRel
     public class Write
     {
         static object locker = new object();
-        private Presenter MyPre = null;
+        private Presenter myPresenter = null;
         public static AutoResetEvent writeAck = null;
         private ProducerConsumerQueue worker = null;
         private bool loop = false;
 
         public Write(Presenter pre)
         {
-            MyPre = pre;
+            myPresenter = pre;
             writeAck = new AutoResetEvent(false);
             worker = new ProducerConsumerQueue(this);
         }
@@ -27,7 +27,7 @@ namespace SyvaRel
         public void signal()
         {
             // Counts the acknowledgement before waking the sender.
-            MyPre.incWriteAck();
+            myPresenter.incWriteAck();
             writeAck.Set();
         }
 
@@ -97,8 +97,8 @@ namespace SyvaRel
 
                         Common.copyByteVector(ref nextPack, packet, nextLength, 2, i * Constants.MAX_SEND_PACKET_SIZE);
 
-                        MyPre.incWrite();
-                        MyPre.write(nextPack);
+                        myPresenter.incWrite();
+                        myPresenter.write(nextPack);
                         // Each chunk waits for signal() or phoneOutOfRange() before the next is
                         // sent, so only one unacknowledged chunk is ever outstanding.
                         writeAck.WaitOne();
@@ -119,8 +119,8 @@ namespace SyvaRel
                     Byte[] nextPack = new byte[packet.Length + 2];
                     Common.setLengthAtPos(nextPack, 0, packet.Length);
                     Common.copyByteVector(ref nextPack, packet, packet.Length, 2, 0);
-                    MyPre.incWrite();
-                    MyPre.write(nextPack);
+                    myPresenter.incWrite();
+                    myPresenter.write(nextPack);
                     writeAck.WaitOne();
                 }
             }

@@ -1649,11 +1649,11 @@ namespace SyvaRel
         
         /// <summary>
         /// Takes the text before the first CRLF into nextLine and removes it, plus the CRLF, from
-        /// containt. A last line without a trailing CRLF is returned whole. Once containt is empty,
-        /// nextLine becomes null, which ends the callers' loops. A null containt also yields null
+        /// content. A last line without a trailing CRLF is returned whole. Once content is empty,
+        /// nextLine becomes null, which ends the callers' loops. A null content also yields null
         /// through the catch.
         /// </summary>
-        public static void readNextLine(ref string nextLine, ref string containt)
+        public static void readNextLine(ref string nextLine, ref string content)
         {
 
             try
@@ -1663,20 +1663,20 @@ namespace SyvaRel
                 int pos;
 
 
-                pos = containt.IndexOf("\r\n", 0, containt.Length);
+                pos = content.IndexOf("\r\n", 0, content.Length);
                 if (pos != -1)
                 {
-                    nextLine = containt.Substring(0, pos);
+                    nextLine = content.Substring(0, pos);
                     // Skips the two CRLF characters. For "a\r\nb\r\n", pos is 1, giving "a" and
                     // leaving "b\r\n".
-                    containt = containt.Substring((pos+2), (containt.Length) - (pos+2));
+                    content = content.Substring((pos+2), (content.Length) - (pos+2));
 
                 }
-                else if (containt.Length > 0)
+                else if (content.Length > 0)
                 {
                     // The last line may have no CRLF.
-                    nextLine = containt;
-                    containt = "";
+                    nextLine = content;
+                    content = "";
                 }
                 else
                 {
