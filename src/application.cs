@@ -571,7 +571,6 @@ namespace SyvaRel
                     returnText += ")";
                 }
 
-                returnText.Trim();
                 rValue = true;
             }
             else
@@ -1402,7 +1401,7 @@ namespace SyvaRel
                 // After an exception the file is closed here.
                 if (inFile != null) inFile.Close();
                 MessageBox.Show("Error reading " + path + ": " + e.ToString(), "PC Remote Control", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                System.Console.WriteLine(e.Message.ToString());
+                System.Console.WriteLine(e.Message);
             }
 
         }
@@ -1638,7 +1637,7 @@ namespace SyvaRel
             catch (Exception e)
             {
                 MessageBox.Show("Error reading " + path + ": " + e.ToString(), "PC Remote Control", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                System.Console.WriteLine(e.Message.ToString());
+                System.Console.WriteLine(e.Message);
             }
 
         }
